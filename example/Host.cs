@@ -23,7 +23,9 @@ public static class Host
 	}
 
 	/// <summary>
-	/// `wait N` runs N frames with no button held; `hold BUTTON N` runs N frames holding BUTTON.
+	/// `wait N` runs N frames with no button held; `hold BUTTON N` runs N frames holding BUTTON;
+	/// standing in for the physics, `enter NAME` and `exit NAME` send the rocket the trigger
+	/// messages with NAME's Collider, and `hit NAME` a collision with NAME.
 	/// </summary>
 	public static void Command(string line)
 	{
@@ -39,6 +41,24 @@ public static class Host
 			RunFrames(frames);
 			Input.heldButtons.Clear();
 		}
+		else if (words.Length == 2 && (words[0] == "enter" || words[0] == "exit" || words[0] == "hit"))
+		{
+			GameObject other = GameObject.Find(words[1]);
+			if (other == null)
+			{
+				Console.WriteLine("Not in the scene: " + words[1]);
+				return;
+			}
+			IEnumerable<GameObject> receivers = GameObject.scene.Where(gameObject => gameObject.name == "Rocket");
+			if (words[0] == "hit")
+			{
+				Send(receivers, "OnCollisionEnter", new Collision { gameObject = other });
+			}
+			else
+			{
+				Send(receivers, words[0] == "enter" ? "OnTriggerEnter" : "OnTriggerExit", other.GetComponent("Collider"));
+			}
+		}
 		else
 		{
 			Console.WriteLine("Cannot read: " + line);
@@ -48,7 +68,11 @@ public static class Host
 		string status = "Level " + Application.loadedLevelName;
 		if (rocket != null)
 		{
-			status += " rocket " + rocket.transform.position + " velocity " + rocket.rigidbody?.velocity;
+			status += " rocket " + rocket.transform.position + " velocity " + rocket.rigidbody?.velocity + " fire";
+			foreach (string fireName in fireNames)
+			{
+				status += " " + ((ParticleEmitter) GameObject.Find(fireName).GetComponent("ParticleEmitter")).emit;
+			}
 		}
 		Console.WriteLine(status);
 	}
@@ -85,6 +109,24 @@ public static class Host
 		{
 			new GameObject(fireName).AddComponent<ParticleEmitter>();
 		}
+		AddMoon("Moon_1", new Vector3(-20f, 30f, 0f));
+		AddMoon("Moon_2", new Vector3(25f, 60f, 0f));
+		foreach (string colliderName in new[] { "Wall", "End", "Start", "Obstacle_1", "Planetoid_1" })
+		{
+			new GameObject(colliderName).AddComponent<Collider>();
+		}
+	}
+
+	private static void AddMoon(string name, Vector3 position)
+	{
+		GameObject moon = new GameObject(name);
+		moon.transform.position = position;
+		moon.AddComponent<MoonModel>();
+		GameObject field = new GameObject(name + "_GravityField");
+		field.transform.position = position;
+		field.AddComponent<Collider>();
+		field.AddComponent<MoonOutlineModel>().moon = moon;
+		field.AddComponent<MoonZoneCollisionController>();
 	}
 
 	private static AudioClip Clip(string name)

@@ -28,6 +28,17 @@ public class GameTests
 		return (T) GameObject.Find(objectName)?.GetComponent(typeof(T).Name);
 	}
 
+	private static void Launch(string level = "Level_1")
+	{
+		Host.Load(level);
+		Play("wait 1", "hold Jump 1");
+	}
+
+	private static int Count(string output, string line)
+	{
+		return output.Split(line).Length - 1;
+	}
+
 	private static string Label => Find<GameController>("GameController").lostInSpaceLabel.text;
 
 	[Fact]
@@ -102,5 +113,111 @@ public class GameTests
 		rocket.velocity = new Vector3(0f, 0f, 3f);
 		Play("wait 2");
 		Assert.Equal(0f, rocket.position.z);
+	}
+
+	[Fact]
+	public void JumpInAGravityFieldPullsTowardTheMoonOfTheLowestField()
+	{
+		Launch();
+		Rigidbody rocket = Find<Rigidbody>("Rocket");
+		Play("enter Moon_2_GravityField", "enter Moon_1_GravityField");
+		Vector3 toMoon = GameObject.Find("Moon_1").transform.position - rocket.position;
+		toMoon.Normalize();
+		Vector3 before = rocket.velocity;
+		string output = Play("hold Jump 1");
+		Vector3 pull = toMoon * (3000f * 0.02f * Time.deltaTime);
+		Assert.Equal(pull.x, rocket.velocity.x - before.x, 4);
+		Assert.Equal(pull.y, rocket.velocity.y - before.y, 4);
+		output += Play("hold Jump 2", "wait 2");
+		Assert.Equal(1, Count(output, "Sound: entrySound"));
+		Assert.Equal(1, Count(output, "Sound: exitSound"));
+		Play("exit Moon_1_GravityField", "exit Moon_2_GravityField");
+		before = rocket.velocity;
+		Play("hold Jump 2");
+		Assert.Equal(before, rocket.velocity);
+	}
+
+	[Fact]
+	public void WallLosesTheShipAndReloadsTheLevel()
+	{
+		Launch("Level_3");
+		GameObject game = GameObject.Find("GameController");
+		string output = Play("enter Wall");
+		Assert.Equal("Lost in Space!", Label);
+		Assert.Contains("Sound: lostInSpaceSound", output);
+		Play("wait 115");
+		Assert.Same(game, GameObject.Find("GameController"));
+		Play("wait 10");
+		Assert.NotSame(game, GameObject.Find("GameController"));
+		Assert.Equal("Level_3", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void HittingAnObstacleCrashesAndReloadsTheLevel()
+	{
+		foreach (string obstacle in new[] { "Obstacle_1", "Planetoid_1", "Start" })
+		{
+			Launch();
+			string output = Play("hit " + obstacle);
+			Assert.Contains("Sound: explosionSound", output);
+			Assert.Equal("BOOM!!!  Your ship exploded.", Label);
+			Assert.Contains("fire True True True", output);
+		}
+		GameObject game = GameObject.Find("GameController");
+		ParticleEmitter smoke = Find<ParticleEmitter>("Fire_smoke");
+		Play("wait 245");
+		Assert.Same(game, GameObject.Find("GameController"));
+		Play("wait 10");
+		Assert.NotSame(game, GameObject.Find("GameController"));
+		Assert.False(smoke.emit);
+	}
+
+	[Fact]
+	public void LandingStopsTheShipAndLoadsTheNextLevel()
+	{
+		Launch();
+		string output = Play("enter End");
+		Assert.Equal("Your ship has landed.", Label);
+		Assert.Contains("Sound: levelClearSound", output);
+		GameObject rocket = GameObject.Find("Rocket");
+		Assert.Null(rocket.GetComponent("RocketController"));
+		Assert.Null(rocket.rigidbody);
+		Vector3 landed = rocket.transform.position;
+		Play("wait 140");
+		Assert.Equal(landed, rocket.transform.position);
+		Play("wait 20");
+		Assert.Equal("Level_2", Application.loadedLevelName);
+		foreach (string next in new[] { "Level_3", "Level_4", "Level_5", "Level_1" })
+		{
+			Play("wait 1", "hold Jump 1", "hit End", "wait 160");
+			Assert.Equal(next, Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void Fire1RestartsTheGameWithNewMusic()
+	{
+		Host.Load("Level_2");
+		Play("wait 1");
+		GameObject music = GameObject.Find("MusicContainer");
+		Play("hold Fire1 1");
+		Assert.Equal("Level_1", Application.loadedLevelName);
+		Assert.DoesNotContain(music, GameObject.scene);
+		Play("wait 1");
+		Assert.Single(GameObject.scene, gameObject => gameObject.name == "MusicContainer");
+	}
+
+	[Fact]
+	public void TriggersAndHitsCountOnlyWhileTravellingAndOnlyForTargets()
+	{
+		Host.Load("Level_1");
+		Play("wait 1");
+		string ignored = Play("enter Wall", "hit Obstacle_1", "hit End");
+		Play("hold Jump 1");
+		ignored += Play("enter Obstacle_1", "hit Wall");
+		Play("enter End");
+		ignored += Play("hit Obstacle_1", "enter Wall", "enter End");
+		Assert.DoesNotContain("SetState", ignored);
+		Assert.Equal("Your ship has landed.", Label);
 	}
 }
