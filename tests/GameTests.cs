@@ -25,7 +25,7 @@ public class GameTests
 
 	private static T Find<T>(string objectName) where T : Component
 	{
-		return (T) GameObject.Find(objectName)?.GetComponent(typeof(T).Name);
+		return (T) GameObject.Find(objectName).GetComponent(typeof(T).Name);
 	}
 
 	private static void Launch(string level = "Level_1")
