@@ -123,7 +123,6 @@ public static class Host
 		moon.transform.position = position;
 		moon.AddComponent<MoonModel>();
 		GameObject field = new GameObject(name + "_GravityField");
-		field.transform.position = position;
 		field.AddComponent<Collider>();
 		field.AddComponent<MoonOutlineModel>().moon = moon;
 		field.AddComponent<MoonZoneCollisionController>();
