@@ -31,7 +31,7 @@ public class CollisionController : MonoBehaviour
 		currentMoon = null;
 		currentMoonModel = null;
 		gameControllerGameObject = GameObject.Find("GameController");
-		gameController = ((Component) gameControllerGameObject).GetComponent("GameController");
+		gameController = gameControllerGameObject.GetComponent("GameController");
 	}
 
 	public virtual void OnCollisionEnter(Collision theCollision)

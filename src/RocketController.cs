@@ -24,7 +24,7 @@ public class RocketController : MonoBehaviour
 	public virtual void Start()
 	{
 		gameControllerGameObject = GameObject.Find("GameController");
-		gameController = ((Component) gameControllerGameObject).GetComponent("GameController");
+		gameController = gameControllerGameObject.GetComponent("GameController");
 	}
 
 	public virtual void FixedUpdate()

@@ -50,30 +50,33 @@ namespace UnityEngine
 	{
 		public GameObject gameObject;
 
-		public Transform transform => gameObject.ownTransform;
-		public Rigidbody rigidbody => GetComponent("Rigidbody") as Rigidbody;
+		public Transform transform => gameObject.transform;
+		public Rigidbody rigidbody => gameObject.rigidbody;
 		public GUITexture guiTexture => GetComponent("GUITexture") as GUITexture;
 
 		public Component GetComponent(string type)
 		{
-			return gameObject.components.Find(component => component.GetType().Name == type);
+			return gameObject.GetComponent(type);
 		}
 	}
 
-	/// <summary>
-	/// A component of itself, as the scripts cast a GameObject to Component.
-	/// </summary>
-	public class GameObject : Component
+	public class GameObject : Object
 	{
 		public static readonly List<GameObject> scene = new List<GameObject>();
 		public readonly List<Component> components = new List<Component>();
-		internal readonly Transform ownTransform = new Transform();
+		public readonly Transform transform = new Transform();
+
+		public Rigidbody rigidbody => GetComponent("Rigidbody") as Rigidbody;
 
 		public GameObject(string name)
 		{
 			this.name = name;
-			gameObject = this;
 			scene.Add(this);
+		}
+
+		public Component GetComponent(string type)
+		{
+			return components.Find(component => component.GetType().Name == type);
 		}
 
 		public static GameObject Find(string name)
