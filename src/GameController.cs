@@ -185,9 +185,10 @@ public class GameController : MonoBehaviour
 			SetLabelText("Your ship has landed.");
 			timerA = shipLandedDuration;
 			PlaySound(levelClearSound);
-			// Removing the controller and the rigidbody stops FixZ and further physics, so the
-			// landed ship stays put.
+			// Removing the controllers and the rigidbody stops FixZ, the moon's pull and further
+			// physics, so the landed ship stays put.
 			Destroy((UnityEngine.Object) theRocket.GetComponent("RocketController"));
+			Destroy((UnityEngine.Object) theRocket.GetComponent("CollisionController"));
 			Destroy((UnityEngine.Object) theRocket.rigidbody);
 		}
 		else if (newState == GameState_ShipCrashed)
