@@ -42,7 +42,7 @@ public class CollisionController : MonoBehaviour
 	public virtual bool IsMoon(GameObject gameObject)
 	{
 		bool result;
-		if (!((UnityEngine.Object) gameObject == (UnityEngine.Object) null))
+		if (gameObject != null)
 		{
 			string objectName = gameObject.name;
 			// A gravity field is recognised only by name: it must start with "Moon" and contain
@@ -58,16 +58,16 @@ public class CollisionController : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider myTrigger)
 	{
-		if (IsMoon(((Component) myTrigger).gameObject))
+		if (IsMoon(myTrigger.gameObject))
 		{
 			// SortedList.Add throws on a duplicate key, so entering the same field twice without
 			// an exit in between would raise an exception.
-			currentGravityFields.Add(((UnityEngine.Object) ((Component) myTrigger).gameObject).GetInstanceID(), ((Component) myTrigger).gameObject);
+			currentGravityFields.Add(myTrigger.gameObject.GetInstanceID(), myTrigger.gameObject);
 			UpdateCurrentMoon();
 		}
 		// The controller is told about every trigger, moon fields included, so it can react to
 		// "Wall" and "End".
-		UnityRuntimeServices.Invoke(gameController, "OnRocketTriggerEnter", new object[] { ((UnityEngine.Object) ((Component) myTrigger).gameObject).name }, typeof(MonoBehaviour));
+		UnityRuntimeServices.Invoke(gameController, "OnRocketTriggerEnter", new object[] { myTrigger.gameObject.name }, typeof(MonoBehaviour));
 	}
 
 	public virtual void UpdateCurrentMoon()
@@ -77,10 +77,10 @@ public class CollisionController : MonoBehaviour
 		// its firing flag.
 		if (currentGravityFields.Count == 0)
 		{
-			if (!((UnityEngine.Object) previousMoon == (UnityEngine.Object) null))
+			if (previousMoon != null)
 			{
-				currentMoon = (GameObject) null;
-				currentMoonModel = (object) null;
+				currentMoon = null;
+				currentMoonModel = null;
 			}
 		}
 		else
@@ -88,9 +88,9 @@ public class CollisionController : MonoBehaviour
 			object gravityField = currentGravityFields.GetByIndex(0);
 			// The field object must carry a MoonOutlineModel whose moon points at a GameObject
 			// with a MoonModel, or the lookups below fail.
-			object moon = RuntimeServices.GetProperty(RuntimeServices.Invoke(gravityField, "GetComponent", new object[1] { (object) "MoonOutlineModel"}), "moon");
+			object moon = RuntimeServices.GetProperty(RuntimeServices.Invoke(gravityField, "GetComponent", new object[] { "MoonOutlineModel" }), "moon");
 			// The moon model is fetched again only when the chosen moon changes.
-			if (!RuntimeServices.EqualityOperator(moon, (object) previousMoon))
+			if (!RuntimeServices.EqualityOperator(moon, previousMoon))
 			{
 				currentMoon = (GameObject) RuntimeServices.Coerce(moon, typeof(GameObject));
 				currentMoonModel = currentMoon.GetComponent("MoonModel");
@@ -100,21 +100,21 @@ public class CollisionController : MonoBehaviour
 
 	public virtual void OnTriggerExit(Collider myTrigger)
 	{
-		if (IsMoon(((Component) myTrigger).gameObject))
+		if (IsMoon(myTrigger.gameObject))
 		{
 			// Removing an ID that is not present does nothing, so an exit without a matching enter
 			// is ignored.
-			currentGravityFields.Remove(((UnityEngine.Object) ((Component) myTrigger).gameObject).GetInstanceID());
+			currentGravityFields.Remove(myTrigger.gameObject.GetInstanceID());
 			UpdateCurrentMoon();
 		}
-		UnityRuntimeServices.Invoke(gameController, "OnRocketTriggerExit", new object[] { ((UnityEngine.Object) ((Component) myTrigger).gameObject).name }, typeof(MonoBehaviour));
+		UnityRuntimeServices.Invoke(gameController, "OnRocketTriggerExit", new object[] { myTrigger.gameObject.name }, typeof(MonoBehaviour));
 	}
 
 	[DuckTyped]
 	public virtual object FixedUpdate()
 	{
 		object result;
-		if (!((UnityEngine.Object) currentMoon == (UnityEngine.Object) null))
+		if (currentMoon != null)
 		{
 			if (Input.GetButton("Jump"))
 			{
@@ -126,9 +126,9 @@ public class CollisionController : MonoBehaviour
 				}
 				// The pull uses a unit direction, so its strength is gravity * deltaTime and does
 				// not depend on distance; the default 3000 gives 60 per step at 0.02 s.
-				Vector3 direction = currentMoon.transform.position - ((Component) this).transform.position;
+				Vector3 direction = currentMoon.transform.position - transform.position;
 				direction.Normalize();
-				((Component) this).rigidbody.AddForce((Vector3) RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Multiply", (object) direction, RuntimeServices.GetProperty(currentMoonModel, "gravity")), (object) Time.deltaTime));
+				rigidbody.AddForce((Vector3) RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Multiply", direction, RuntimeServices.GetProperty(currentMoonModel, "gravity")), Time.deltaTime));
 			}
 			else if (wasRocketFiring)
 			{

@@ -80,12 +80,12 @@ public class GameController : MonoBehaviour
 		musicContainer = GameObject.Find("MusicContainer");
 		// The music container survives scene loads through DontDestroyOnLoad, so one is created
 		// only when none exists yet, which keeps the music from doubling.
-		if (musicContainer == null || ((UnityEngine.Object) musicContainer).GetInstanceID() == 0)
+		if (musicContainer == null || musicContainer.GetInstanceID() == 0)
 		{
 			UnityEngine.Object musicContainerPrefab = Resources.Load("MusicContainer");
-			musicContainer = (GameObject) Instantiate(musicContainerPrefab, ((Component) this).transform.position, ((Component) this).transform.rotation);
-			((UnityEngine.Object) musicContainer).name = "MusicContainer";
-			DontDestroyOnLoad((UnityEngine.Object) musicContainer);
+			musicContainer = (GameObject) Instantiate(musicContainerPrefab, transform.position, transform.rotation);
+			musicContainer.name = "MusicContainer";
+			DontDestroyOnLoad(musicContainer);
 		}
 		SetState(GameState_Start);
 	}
@@ -142,14 +142,14 @@ public class GameController : MonoBehaviour
 		if (previousState == GameState_LaunchingRocket)
 		{
 			SetLabelText(string.Empty);
-			RuntimeServices.SetProperty(thePowerController, "isActive", (object) false);
+			RuntimeServices.SetProperty(thePowerController, "isActive", false);
 			object currentPower = RuntimeServices.GetProperty(thePowerController, "currentPower");
 			// Acceleration = minimum + power * multiplier; power 0.5 with the defaults gives 100 +
 			// 0.5 * 10 = 105.
-			object launchAcceleration = RuntimeServices.InvokeBinaryOperator("op_Addition", (object) minimumLaunchPower, RuntimeServices.InvokeBinaryOperator("op_Multiply", currentPower, (object) launchPowerMultiplier));
+			object launchAcceleration = RuntimeServices.InvokeBinaryOperator("op_Addition", minimumLaunchPower, RuntimeServices.InvokeBinaryOperator("op_Multiply", currentPower, launchPowerMultiplier));
 			UnityRuntimeServices.Invoke(theRocketController, "LaunchWithAcceleration", new object[] { launchAcceleration }, typeof(MonoBehaviour));
-			Destroy((UnityEngine.Object) thePowerIndicator);
-			Destroy((UnityEngine.Object) thePowerMeter);
+			Destroy(thePowerIndicator);
+			Destroy(thePowerMeter);
 			thePowerIndicator = null;
 			thePowerMeter = null;
 			thePowerController = null;
@@ -172,7 +172,7 @@ public class GameController : MonoBehaviour
 		}
 		else if (newState == GameState_Travelling)
 		{
-			RuntimeServices.SetProperty(theRocketController, "isActive", (object) true);
+			RuntimeServices.SetProperty(theRocketController, "isActive", true);
 		}
 		else if (newState == GameState_LostInSpace)
 		{
@@ -187,9 +187,9 @@ public class GameController : MonoBehaviour
 			PlaySound(levelClearSound);
 			// Removing the controllers and the rigidbody stops FixZ, the moon's pull and further
 			// physics, so the landed ship stays put.
-			Destroy((UnityEngine.Object) theRocket.GetComponent("RocketController"));
-			Destroy((UnityEngine.Object) theRocket.GetComponent("CollisionController"));
-			Destroy((UnityEngine.Object) theRocket.rigidbody);
+			Destroy(theRocket.GetComponent("RocketController"));
+			Destroy(theRocket.GetComponent("CollisionController"));
+			Destroy(theRocket.rigidbody);
 		}
 		else if (newState == GameState_ShipCrashed)
 		{
@@ -205,7 +205,7 @@ public class GameController : MonoBehaviour
 		else if (newState == GameState_RestartingGame)
 		{
 			// The music is destroyed so the next Start builds a new one for the new game.
-			Destroy((UnityEngine.Object) musicContainer);
+			Destroy(musicContainer);
 			musicContainer = null;
 			Application.LoadLevel(firstLevel);
 		}
@@ -234,11 +234,11 @@ public class GameController : MonoBehaviour
 			{
 				nextLevelName = "Level_1";
 			}
-			Debug.Log(RuntimeServices.InvokeBinaryOperator("op_Addition", (object) "nextLevelName = ", nextLevelName));
-			if (!RuntimeServices.EqualityOperator(nextLevelName, (object) null))
+			Debug.Log(RuntimeServices.InvokeBinaryOperator("op_Addition", "nextLevelName = ", nextLevelName));
+			if (!RuntimeServices.EqualityOperator(nextLevelName, null))
 			{
-				Debug.Log(RuntimeServices.InvokeBinaryOperator("op_Addition", (object) "loading level: ", nextLevelName));
-				UnityRuntimeServices.Invoke((object) typeof(Application), "LoadLevel", new object[] { nextLevelName }, typeof(MonoBehaviour));
+				Debug.Log(RuntimeServices.InvokeBinaryOperator("op_Addition", "loading level: ", nextLevelName));
+				UnityRuntimeServices.Invoke(typeof(Application), "LoadLevel", new object[] { nextLevelName }, typeof(MonoBehaviour));
 			}
 		}
 	}
@@ -294,6 +294,6 @@ public class GameController : MonoBehaviour
 	public virtual void PlaySound(AudioClip theAudioClip)
 	{
 		// The clip plays at this object's position, so a null clip plays nothing.
-		AudioSource.PlayClipAtPoint(theAudioClip, ((Component) this).transform.position);
+		AudioSource.PlayClipAtPoint(theAudioClip, transform.position);
 	}
 }

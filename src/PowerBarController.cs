@@ -32,7 +32,7 @@ public class PowerBarController : MonoBehaviour
 			return;
 		}
 		float step = Time.deltaTime * speed;
-		Rect pixelInset = ((Component) this).guiTexture.pixelInset;
+		Rect pixelInset = guiTexture.pixelInset;
 		float x = pixelInset.x;
 		float y = pixelInset.y;
 		float width = pixelInset.width;
@@ -42,7 +42,7 @@ public class PowerBarController : MonoBehaviour
 		if (goingUp && !(y > upperBound))
 		{
 			y += step;
-			((Component) this).guiTexture.pixelInset = new Rect(x, y, width, height);
+			guiTexture.pixelInset = new Rect(x, y, width, height);
 			if (y > upperBound)
 			{
 				goingUp = false;
@@ -52,7 +52,7 @@ public class PowerBarController : MonoBehaviour
 		if (goingDown && !(y < lowerBound))
 		{
 			y -= step;
-			((Component) this).guiTexture.pixelInset = new Rect(x, y, width, height);
+			guiTexture.pixelInset = new Rect(x, y, width, height);
 			if (y < lowerBound)
 			{
 				goingDown = false;

@@ -43,9 +43,9 @@ public class RocketController : MonoBehaviour
 	/// </summary>
 	public virtual void FixZ()
 	{
-		Vector3 position = ((Component) this).rigidbody.position;
+		Vector3 position = rigidbody.position;
 		position.z = 0;
-		((Component) this).rigidbody.MovePosition(position);
+		rigidbody.MovePosition(position);
 	}
 
 	public virtual void LaunchWithAcceleration(float acceleration)
@@ -54,6 +54,6 @@ public class RocketController : MonoBehaviour
 		// whatever the rocket weighs; 105 * 4 gives 420 along direction.
 		Vector3 force = direction * rocketMass * acceleration;
 		Debug.Log(RuntimeServices.op_Addition("Launching rocket with force: ", force));
-		((Component) this).rigidbody.AddRelativeForce(force);
+		rigidbody.AddRelativeForce(force);
 	}
 }
