@@ -41,19 +41,14 @@ public class CollisionController : MonoBehaviour
 
 	public virtual bool IsMoon(GameObject gameObject)
 	{
-		bool result;
 		if (gameObject != null)
 		{
 			string objectName = gameObject.name;
 			// A gravity field is recognised only by name: it must start with "Moon" and contain
 			// "GravityField".
-			result = objectName == null ? false : objectName.StartsWith("Moon") && objectName.Contains("GravityField");
+			return objectName == null ? false : objectName.StartsWith("Moon") && objectName.Contains("GravityField");
 		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return false;
 	}
 
 	public virtual void OnTriggerEnter(Collider myTrigger)
@@ -113,7 +108,6 @@ public class CollisionController : MonoBehaviour
 	[DuckTyped]
 	public virtual object FixedUpdate()
 	{
-		object result;
 		if (currentMoon != null)
 		{
 			if (Input.GetButton("Jump"))
@@ -137,15 +131,13 @@ public class CollisionController : MonoBehaviour
 			// Read after the branches so the next step can tell a new press or a release from a
 			// held key.
 			wasRocketFiring = Input.GetButton("Jump");
-			result = null;
 		}
 		else
 		{
 			// Cleared while out of range so that holding the key on re-entry still counts as a new
 			// press and plays the entry sound.
 			wasRocketFiring = false;
-			result = null;
 		}
-		return result;
+		return null;
 	}
 }
