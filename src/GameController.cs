@@ -29,7 +29,7 @@ public class GameController : MonoBehaviour
 	private object theRocketController;
 	private Rigidbody theRocketBody;
 	public GUIText lostInSpaceLabel;
-	private float timerA;
+	private float stateTimer;
 	public float lostInSpaceDuration;
 	public float shipLandedDuration;
 	public float shipCrashedDuration;
@@ -108,24 +108,24 @@ public class GameController : MonoBehaviour
 		{
 			// The three timed states count down the same timer, which SetState loads on entry; at
 			// zero or below the level is restarted or advanced.
-			timerA -= Time.deltaTime;
-			if (!(timerA > 0.0f))
+			stateTimer -= Time.deltaTime;
+			if (!(stateTimer > 0.0f))
 			{
 				SetState(GameState_RestartingLevel);
 			}
 		}
 		else if (currentState == GameState_ShipCrashed)
 		{
-			timerA -= Time.deltaTime;
-			if (!(timerA > 0.0f))
+			stateTimer -= Time.deltaTime;
+			if (!(stateTimer > 0.0f))
 			{
 				SetState(GameState_RestartingLevel);
 			}
 		}
 		else if (currentState == GameState_ShipLanded)
 		{
-			timerA -= Time.deltaTime;
-			if (!(timerA > 0.0f))
+			stateTimer -= Time.deltaTime;
+			if (!(stateTimer > 0.0f))
 			{
 				SetState(GameState_NextLevel);
 			}
@@ -177,13 +177,13 @@ public class GameController : MonoBehaviour
 		else if (newState == GameState_LostInSpace)
 		{
 			SetLabelText("Lost in Space!");
-			timerA = lostInSpaceDuration;
+			stateTimer = lostInSpaceDuration;
 			PlaySound(lostInSpaceSound);
 		}
 		else if (newState == GameState_ShipLanded)
 		{
 			SetLabelText("Your ship has landed.");
-			timerA = shipLandedDuration;
+			stateTimer = shipLandedDuration;
 			PlaySound(levelClearSound);
 			// Removing the controllers and the rigidbody stops FixZ, the moon's pull and further
 			// physics, so the landed ship stays put.
@@ -195,7 +195,7 @@ public class GameController : MonoBehaviour
 		{
 			PlaySound(explosionSound);
 			SetLabelText("BOOM!!!  Your ship exploded.");
-			timerA = shipCrashedDuration;
+			stateTimer = shipCrashedDuration;
 			SetFireState(true);
 		}
 		else if (newState == GameState_RestartingLevel)
